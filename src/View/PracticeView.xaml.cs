@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using JHVirtualKeyboard;
 using Torvitor.ViewModel;
-using Torvitor.CustomControl;
 using System.Windows.Threading;
 using Torvitor.Helpers;
 using Torvitor.Dialogs;

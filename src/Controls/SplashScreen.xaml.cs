@@ -1,0 +1,13 @@
+namespace Torvitor.Controls
+{
+    /// <summary>
+    /// Interaction logic for SplashScreen.xaml
+    /// </summary>
+    public partial class SplashScreen
+    {
+        public SplashScreen()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Torvitor.Dialogs
+{
+    /// <summary>
+    /// Interaction logic for RecordWindow.xaml
+    /// </summary>
+    public partial class RecordWindow
+    {
+        public RecordWindow()
+        {
+            InitializeComponent();
+        }
+    }
+}
