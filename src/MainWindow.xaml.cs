@@ -112,6 +112,12 @@ namespace Torvitor
 
                 Show();
 
+                // The setting was restored before this window subscribed to the monitor events.
+                if (vm.AutomaticClipboardSearch)
+                {
+                    ClipboardMonitorStarted(vm, EventArgs.Empty);
+                }
+
                 updaterWorker.RunWorkerAsync();
             }
             else
@@ -282,8 +288,8 @@ namespace Torvitor
                 var di = element.DataContext as UILanguage;
                 if (di != null)
                 {
-                    di.IsActive = true;
                     CommonViewModel.Current.Language.IsActive = false;
+                    di.IsActive = true;
                     CommonViewModel.Current.Language = di;
                 }                
             }

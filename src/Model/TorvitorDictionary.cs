@@ -86,6 +86,9 @@ namespace Torvitor.Model
             get { return _recordNameFilter; }
             set
             {
+                // Kept apart, because a list bound to FilteredRecords drops its selection while
+                // the records are refilled.
+                DictionaryRecord selectedRecord = _recordName;
                 _recordNameFilter = value;
                 RefreshFilteredRecords();
 
@@ -95,11 +98,7 @@ namespace Torvitor.Model
                 }
                 else
                 {
-                    var record = DictionaryRecords.FirstOrDefault(r => r.Key.StartsWith(value, StringComparison.OrdinalIgnoreCase));
-                    if (record != null)
-                    {
-                        RecordName = record;
-                    }
+                    RecordName = DictionaryRecords.FirstOrDefault(r => r.Key.StartsWith(value, StringComparison.OrdinalIgnoreCase)) ?? selectedRecord;
                 }
 
                 RaisePropertyChanged("RecordNameFilter");
@@ -346,7 +345,10 @@ namespace Torvitor.Model
             }
 
             DictionaryRecords.Insert(DictionaryRecords.Count(r => r.CompareTo(newRecord) < 0), newRecord);
-            RefreshFilteredRecords();
+            if (MatchesFilter(newRecord.Key))
+            {
+                FilteredRecords.Insert(FilteredRecords.Count(r => r.CompareTo(newRecord) < 0), newRecord);
+            }
             return true;
         }
 

@@ -78,7 +78,7 @@ namespace Torvitor.ViewModel
 
             for (int i = 0; i < number; i++)
             {
-                int rndNumber = rnd.Next(1, DictionaryRepository.ActivePracticeListDictionary.DictionaryRecords.Count);
+                int rndNumber = rnd.Next(DictionaryRepository.ActivePracticeListDictionary.DictionaryRecords.Count);
                 DictionaryRepository.AddItemAtIndexToActivePracticeDictionary(rndNumber);
 
                 // Remove empty items which may remain from the old ones

@@ -352,6 +352,11 @@ namespace Torvitor.ViewModel
                                                             langCode.Value == Configuration.Instance.ActiveInterfaceLanguage);
 
                                 AvailableLanguages.Add(uiLanguage);
+
+                                if (uiLanguage.IsActive)
+                                {
+                                    Common.Language = uiLanguage;
+                                }
                             }
                             catch
                             {

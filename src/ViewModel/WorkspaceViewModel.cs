@@ -79,7 +79,7 @@ namespace Torvitor.ViewModel
         /// </summary>
         protected BitmapImage LoadLogo()
         {
-            string logoFile = Path.Combine(Directory.GetCurrentDirectory(), "logo.png");
+            string logoFile = Path.Combine(CommonViewModel.AssemblyDirectory, "logo.png");
             if (File.Exists(logoFile))
             {
                 BitmapImage logo = new BitmapImage();

@@ -133,6 +133,14 @@ namespace Torvitor.Tests
             Assert.Equal(5, dictionary.FilteredRecords.Count);
             Assert.Equal("abc", dictionary.RecordName.Key);
 
+            // A list bound to FilteredRecords drops its selection while the records are refilled.
+            dictionary.FilteredRecords.CollectionChanged += (sender, e) =>
+            {
+                if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+                {
+                    dictionary.RecordName = null;
+                }
+            };
             dictionary.RecordNameFilter = "zz";
             Assert.Equal("abc", dictionary.RecordName.Key);
 
