@@ -223,22 +223,7 @@ namespace Torvitor
                 {
                     vm.DictionaryRepository.SetActiveDictionary(di.DictionaryName);
                     vm.DictionaryRepository.SetActivePracticeListDictionary();
-
-                   
-                    vm.PracticeListsViewModel.SelectedPracticeListName = vm.DictionaryRepository.ActivePracticeLists[0].DictionaryName;
-
-                    vm.PracticeViewModel.OriginalWord = String.Empty;
-
-                    if (vm.DictionaryRepository.ActivePracticeLists.Any())
-                    {
-                        vm.PracticeViewModel.SelectedPracticeListName = vm.DictionaryRepository.ActivePracticeLists[0].DictionaryName;                        
-                        if (vm.DictionaryRepository.ActiveStartPracticeDictionary.DictionaryRecords.Any())
-                        {
-                            vm.PracticeViewModel.OriginalWord = vm.DictionaryRepository.ActiveStartPracticeDictionary.DictionaryRecords[0].Key;
-                        }
-                    }
-
-                    vm.PracticeViewModel.TranslatedWord = String.Empty;
+                    vm.SelectFirstPracticeLists();
 
                     var tabItem = (TabItem)TabControl.SelectedItem;
 

@@ -135,7 +135,8 @@ namespace Torvitor.Model
 
                 d.IsActive = true;
                 ActiveDictionary.Load(d.DictionaryFileName);
-                ActiveDictionary.DictionaryInfo.CopyProperties(d);
+                // Read from the file again, so fonts saved since the start are not lost.
+                ActiveDictionary.DictionaryInfo.CopyProperties(new DictionaryInfo(d.DictionaryFileName));
                 if (d.HasReverseDictionary)
                 {
                     ActiveDictionary.ReverseDictionary = new TorvitorDictionary();

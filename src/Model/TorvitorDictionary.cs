@@ -215,7 +215,8 @@ namespace Torvitor.Model
         }
 
         /// <summary>
-        /// Writes dicts\DictionaryName in the layout DictionaryRepository.ReverseDictionary writes.
+        /// Writes dicts\DictionaryName in the layout DictionaryRepository.ReverseDictionary writes,
+        /// and keeps DictionaryInfo.WordsCount at the number of records written.
         /// </summary>
         public void SaveDictionary()
         {
@@ -237,6 +238,7 @@ namespace Torvitor.Model
             }
 
             WriteRecords(Path.Combine(DataFolder("dicts"), DictionaryName), dictContentBuilder);
+            DictionaryInfo.WordsCount = DictionaryRecords.Count;
         }
 
         /// <summary>

@@ -175,8 +175,9 @@ namespace Torvitor.View
                 var rowData = (DictionaryRecord)element.DataContext;
 
                 // Only the first change per edit records the index, so later keystrokes keep the
-                // original position; the flag is cleared in TextBox_LostFocus.
-                if (RecordChanged)
+                // original position; the flag is cleared in TextBox_LostFocus. Text that the row
+                // bindings fill in while the box has no keyboard focus is no edit.
+                if (RecordChanged || !element.IsKeyboardFocused)
                     return;
 
                 // Is -1 if the row is not in DictionaryRecords.

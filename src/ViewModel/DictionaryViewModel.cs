@@ -277,6 +277,7 @@ namespace Torvitor.ViewModel
             // the view is reset last.
             this.DictionaryRepository.SetActiveReverseDictionary();
             this.DictionaryRepository.SetActivePracticeListDictionary();
+            ((MainWindowViewModel)Window.GetWindow(dictionariesView).DataContext).SelectFirstPracticeLists();
             dictionariesView.ResetListView();
         }
 
@@ -300,7 +301,7 @@ namespace Torvitor.ViewModel
         {
             get
             {
-                return _playSoundSourceWordCommand ?? (_playSoundSourceWordCommand = new RelayCommand(param => this.PlaySoundSourceWord(), param => true));
+                return _playSoundSourceWordCommand ?? (_playSoundSourceWordCommand = new RelayCommand(param => this.PlaySoundSourceWord(), param => this.IsPlaySoundSourceWordVisible));
             }
         }
 
@@ -344,7 +345,7 @@ namespace Torvitor.ViewModel
         {
             get
             {
-                return _playSoundDestWordsCommand ?? (_playSoundDestWordsCommand = new RelayCommand(param => this.PlaySoundDestWords(), param => true));
+                return _playSoundDestWordsCommand ?? (_playSoundDestWordsCommand = new RelayCommand(param => this.PlaySoundDestWords(), param => this.IsPlaySoundDestWordsVisible));
             }
         }
 

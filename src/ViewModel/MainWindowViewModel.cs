@@ -193,6 +193,28 @@ namespace Torvitor.ViewModel
         }
 
         /// <summary>
+        /// Selects the first practice list of the active direction on both practice screens, after
+        /// another dictionary or direction was made active.
+        /// </summary>
+        public void SelectFirstPracticeLists()
+        {
+            PracticeListsViewModel.SelectedPracticeListName = DictionaryRepository.ActivePracticeLists[0].DictionaryName;
+
+            PracticeViewModel.OriginalWord = String.Empty;
+
+            if (DictionaryRepository.ActivePracticeLists.Any())
+            {
+                PracticeViewModel.SelectedPracticeListName = DictionaryRepository.ActivePracticeLists[0].DictionaryName;
+                if (DictionaryRepository.ActiveStartPracticeDictionary.DictionaryRecords.Any())
+                {
+                    PracticeViewModel.OriginalWord = DictionaryRepository.ActiveStartPracticeDictionary.DictionaryRecords[0].Key;
+                }
+            }
+
+            PracticeViewModel.TranslatedWord = String.Empty;
+        }
+
+        /// <summary>
         /// Settings are saved only when the main window closes.
         /// </summary>
         public void OnWindowClosing(object sender, CancelEventArgs e)
@@ -436,7 +458,10 @@ namespace Torvitor.ViewModel
                     string destFileName = Path.Combine(appDataDirInfo.GetDirectories("dicts")[0].FullName, openFileDialog.SafeFileName);
                     File.Copy(fileName, destFileName, true);
 
-                    DictionaryRepository.AddDictionary(openFileDialog.SafeFileName, false);
+                    // The reversed copy is built now, as at start, so the new dictionary never
+                    // borrows the previously active one's reverse dictionary.
+                    DictionaryRepository.ReverseDictionary(new DictionaryInfo(openFileDialog.SafeFileName), _progress, _max, _message);
+                    DictionaryRepository.AddDictionary(openFileDialog.SafeFileName, true);
                 }
             }
 

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Windows.Media;
 using Torvitor.Model;
 using Torvitor.Util;
 using Xunit;
@@ -68,6 +69,15 @@ namespace Torvitor.Tests
             reversed.Load("ReversedEnglish_Deutsch.flg");
             Assert.Equal(new[] { "Hund", "Katze, Kater", "Vogel" }, reversed.DictionaryRecords.Select(r => r.Key));
             Assert.Equal(3, new DictionaryInfo("English_Deutsch.flg").WordsCount);
+            Assert.Equal(3, repository.ActiveDictionary.DictionaryInfo.WordsCount);
+            Assert.Equal(3, repository.ActiveDictionary.ReverseDictionary.DictionaryInfo.WordsCount);
+
+            repository.ActiveDictionary.DictionaryInfo.DestFontFamily = new FontFamily("Verdana");
+            repository.ActiveDictionary.DictionaryInfo.DestFontSize = 18;
+            repository.ActiveDictionary.SaveDictionary();
+            repository.SetActiveDictionary("English->Deutsch");
+            Assert.Equal("Verdana", repository.ActiveDictionary.DictionaryInfo.DestFontFamily.Source);
+            Assert.Equal(18, repository.ActiveDictionary.DictionaryInfo.DestFontSize);
         }
 
         [Fact]
