@@ -178,6 +178,7 @@ namespace Torvitor.Model
             ActivePracticeListDictionary.FilteredRecords.Clear();
             ActivePracticeDictionary.DictionaryRecords.Clear();
             ActivePracticeDictionary.FilteredRecords.Clear();
+            ActivePracticeListDictionary.DictionaryInfo.CopyProperties(ActiveDictionary.DictionaryInfo);
 
             // Each record is copied, keeping its Guid, so edits to the practice list do not touch
             // the active dictionary's records. The same copy is placed in both DictionaryRecords

@@ -403,6 +403,11 @@ namespace Torvitor.ViewModel
             {
                 DictionaryRepository.ActiveStartPracticeDictionary.DictionaryInfo.CopyProperties(selectedPracticeListInfo);
             }
+            // A newly loaded list starts from its first word in both modes.
+            currPracticeRecordIndex = 0;
+            changeRecord = false;
+            lastRecord = false;
+            interactiveModeCurrentRecordIndex = 0;
             PracticeListInitialized = true;
             // Counters restart for every newly loaded list.
             SkippedCount = "0";
@@ -593,6 +598,14 @@ namespace Torvitor.ViewModel
         {
             // Reset clears both words and returns to index 0, then reshuffles for the next run.
             SetStopSettingsForAutomaticMode(true);
+            lastRecord = false;
+
+            // A running practice is left idle, so the next START starts it again.
+            if (PracticeStarted)
+            {
+                PracticeStarted = !PracticeStarted;
+                StartStop = !StartStop;
+            }
 
             RandomizePracticeList();
         }

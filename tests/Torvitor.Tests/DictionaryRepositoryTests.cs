@@ -114,6 +114,8 @@ namespace Torvitor.Tests
             Assert.True(File.Exists(Path.Combine(DataFolder, "lists", "French English Default.flgl")));
             Assert.Equal(new[] { "English Deutsch Default" }, repository.ActivePracticeLists.Select(l => l.DictionaryName));
             Assert.Equal(new[] { "dog", "cat" }, repository.ActivePracticeListDictionary.DictionaryRecords.Select(r => r.Key));
+            var listInfo = repository.ActivePracticeListDictionary.DictionaryInfo;
+            Assert.Equal(new[] { "English", "Deutsch" }, new[] { listInfo.LanguageFrom, listInfo.LanguageTo });
 
             repository.SetActiveDictionary("French->English");
             repository.ActiveDictionary.SaveDictionaryAsPracticeList("12");
