@@ -638,6 +638,30 @@ namespace Torvitor.ViewModel
 
         #endregion
 
+        #region ChangeFontSizeCommand
+
+        private RelayCommand _changeFontSizeCommand;
+
+        /// <summary>
+        /// The command parameter is the interface font size as text, e.g. "14".
+        /// </summary>
+        public ICommand ChangeFontSizeCommand
+        {
+            get
+            {
+                if (_changeFontSizeCommand == null)
+                {
+                    _changeFontSizeCommand =
+                        new RelayCommand(param => Common.FontSize = System.Convert.ToInt32(param),
+                                         param => true);
+                }
+
+                return _changeFontSizeCommand;
+            }
+        }
+
+        #endregion
+
         private bool _interactiveModeChecked;
         private RelayCommand _aboutCommand;
         private RelayCommand _copyrightNoticeCommand;
