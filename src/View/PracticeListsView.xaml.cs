@@ -30,7 +30,7 @@ namespace Torvitor.View {
 					// Adds a new record, not the shown one, and saves only when something was
 					// added.
 					plvm.DictionaryRepository.ActivePracticeDictionary.DictionaryRecords.Add(new DictionaryRecord(record.Key, record.Value, record.Guid));
-					plvm.StartBackgroundOperation(plvm.executeSaveList, null);
+					plvm.SavePracticeList();
 				}
 				// A record with a single space as both key and value is removed on every click,
 				// whether or not a word was added.
@@ -76,7 +76,7 @@ namespace Torvitor.View {
 				var foundRecord = plvm.DictionaryRepository.ActivePracticeDictionary.DictionaryRecords.Where(r => r.Key == record.Key).FirstOrDefault<DictionaryRecord>();
 				if (foundRecord != null) {
 					plvm.DictionaryRepository.ActivePracticeDictionary.DictionaryRecords.Remove(foundRecord);
-					plvm.StartBackgroundOperation(plvm.executeSaveList, null);
+					plvm.SavePracticeList();
 				}
 				e.Handled = true;
 			}

@@ -234,7 +234,8 @@ namespace Torvitor.ViewModel
                 if (!duplicated)
                 {
                     NewWordsCount += 1;
-                    if (AddWordsToCurrentPracticeList)
+                    // Only a loaded practice list, one with a name, takes the new word.
+                    if (AddWordsToCurrentPracticeList && !string.IsNullOrEmpty(DictionaryRepository.ActivePracticeDictionary.DictionaryInfo.DictionaryName))
                     {
                          // The stored record is looked up to reuse its Guid, so practice entries
                          // point at the same dictionary record.
@@ -422,13 +423,12 @@ namespace Torvitor.ViewModel
         {
             get
             {
-                return _deleteRecordCommand ?? (_deleteRecordCommand = new RelayCommand(param => this.DeleteRecord(), param => true));
+                return _deleteRecordCommand ?? (_deleteRecordCommand = new RelayCommand(param => this.DeleteRecord(), param => DictionaryRepository.ActiveDictionary.RecordName != null));
             }
         }
 
         /// <summary>
-        /// Requires a selected record: RecordName is dereferenced after confirmation without a null
-        /// check.
+        /// Requires a selected record: the command can run only while one is selected.
         /// </summary>
         public void DeleteRecord()
         {
@@ -498,13 +498,14 @@ namespace Torvitor.ViewModel
         {
             get
             {
-                return _copyDestWordsCommand ?? (_copyDestWordsCommand = new RelayCommand(param => this.CopyDestWords(), param => true));
+                return _copyDestWordsCommand ?? (_copyDestWordsCommand = new RelayCommand(param => this.CopyDestWords(), param => DictionaryRepository.ActiveDictionary.RecordName != null));
             }
         }
 
         public void CopyDestWords()
         {
-            // Requires a selected record. Clipboard.SetText throws on null text.
+            // Requires a selected record, which the command's CanExecute ensures. Clipboard.SetText
+            // throws on null text.
             Clipboard.SetText(DictionaryRepository.ActiveDictionary.RecordName.Value);
         }
 
@@ -513,7 +514,7 @@ namespace Torvitor.ViewModel
         {
             get
             {
-                return _copySourceWordCommand ?? (_copySourceWordCommand = new RelayCommand(param => this.CopySourceWord(), param => true));
+                return _copySourceWordCommand ?? (_copySourceWordCommand = new RelayCommand(param => this.CopySourceWord(), param => DictionaryRepository.ActiveDictionary.RecordName != null));
             }
         }
 

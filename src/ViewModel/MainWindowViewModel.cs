@@ -339,6 +339,7 @@ namespace Torvitor.ViewModel
                         "No interface language installed", MessageBoxButton.OK, MessageBoxImage.Information);
 
                     Application.Current.Shutdown();
+                    return;
                 }
 
                 // FileShare.ReadWrite lets the list be read while another process holds it open
@@ -363,10 +364,12 @@ namespace Torvitor.ViewModel
                             try
                             {
                                 // Load languages
-                                var interfaceLanguageFile = File.Open(Path.Combine(langFolderPath, string.Format("torvitor_{0}.xml", langCode.Value.ToLower())), FileMode.Open);
                                 var interfaceLanguageDocument = new XmlDocument();
                                 interfaceLanguageDocument.XmlResolver = null;
-                                interfaceLanguageDocument.Load(interfaceLanguageFile);
+                                using (var interfaceLanguageFile = File.Open(Path.Combine(langFolderPath, string.Format("torvitor_{0}.xml", langCode.Value.ToLower())), FileMode.Open))
+                                {
+                                    interfaceLanguageDocument.Load(interfaceLanguageFile);
+                                }
 
                                 // Create UI languages for our application
                                 var uiLanguage = new UILanguage();
@@ -506,7 +509,7 @@ namespace Torvitor.ViewModel
             if (recordsCount > 0)
             {
                 var random = new Random();
-                int recordIndex = random.Next(recordsCount - 1);
+                int recordIndex = random.Next(recordsCount);
                 sampleRecord = DictionaryRepository.ActiveDictionary.DictionaryRecords[recordIndex];
             }
 
@@ -958,12 +961,14 @@ namespace Torvitor.ViewModel
                                         GraphicsUnit.Pixel);
 
                 espectedImage.Dispose();
+                oldImage.Dispose();
 
                 //save image
-                using (Stream stream = new FileStream(Path.Combine(CommonViewModel.AssemblyDirectory, "logo.png"), FileMode.OpenOrCreate))
+                using (Stream stream = new FileStream(Path.Combine(CommonViewModel.AssemblyDirectory, "logo.png"), FileMode.Create))
                 {
                     newImage.Save(stream, ImageFormat.Png);
                 }
+                newImage.Dispose();
 
                 Logo = LoadLogo();
             }

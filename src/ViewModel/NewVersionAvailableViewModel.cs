@@ -139,6 +139,15 @@ namespace Torvitor.ViewModel
 
         void webClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            // A failed download is not reported as success: the dialog stays open, so the user
+            // can try again or skip the version.
+            if (e.Error != null)
+            {
+                IsVisibleProgressBar = false;
+                MessageBox.Show(e.Error.Message);
+                return;
+            }
+
             Window currentWindow = (Window)e.UserState;
             currentWindow.DialogResult = true;
             currentWindow.Close();

@@ -219,8 +219,9 @@ namespace Torvitor.ViewModel
         public void AddAllToPracticeList()
         {
             DictionaryRepository.AddAllToActivePracticeDictionary();
-            // The repository changes first, then the whole list is written in the background.
-            StartBackgroundOperation(executeSaveList, null);
+            // The repository changes first, then the whole list is written as SavePracticeList
+            // decides: a first save on this thread, later saves in the background.
+            SavePracticeList();
 
         }
         public bool CanAddAllToPracticeList
@@ -243,7 +244,7 @@ namespace Torvitor.ViewModel
         public void RemoveAllFromPracticeList()
         {
             DictionaryRepository.ClearActivePracticeDictionaryRecords();
-            StartBackgroundOperation(executeSaveList, null);
+            SavePracticeList();
 
         }
 
@@ -274,7 +275,7 @@ namespace Torvitor.ViewModel
             // saves nothing.
             if (result.HasValue && result.Value)
             {
-                StartBackgroundOperation(executeSaveList, null);
+                SavePracticeList();
             }
         }
 

@@ -556,11 +556,12 @@ namespace Torvitor.ViewModel
                 {
                     if (DictionaryRepository.ActiveStartPracticeDictionary.DictionaryRecords.Count == 0)
                     {
-                        // An empty list cannot be practised. PracticeStarted is put back so the
-                        // view stays in its stopped state.
+                        // An empty list cannot be practised. PracticeStarted is put back and
+                        // StartStop left as it is, so the view stays in its stopped state.
                         PracticeStarted = !PracticeStarted;
 
                         MessageBox.Show("Practice list is empty!", "", System.Windows.MessageBoxButton.OK);
+                        return;
                     }
                     else
                     {
@@ -616,9 +617,12 @@ namespace Torvitor.ViewModel
 
         private void SetStartSettingsForAutomaticMode(bool reset = false)
         {
-            // The list is reshuffled on every start. After a pause without reset, practice
-            // continues at the kept index but in the new order.
-            RandomizePracticeList();
+            // The list is reshuffled when a run starts from its first word. After a pause without
+            // reset, practice continues at the kept index and phase in the same order.
+            if (currPracticeRecordIndex == 0 && !changeRecord)
+            {
+                RandomizePracticeList();
+            }
 
             StartStopButtonText = "STOP";
 

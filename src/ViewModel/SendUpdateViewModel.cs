@@ -98,7 +98,7 @@ namespace Torvitor.ViewModel
         {
             Window currentWindow = (Window)param;
 
-            var emailRegex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$");
+            var emailRegex = new Regex(@"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$");
 
             if (!emailRegex.IsMatch(Email))
             {
@@ -143,16 +143,17 @@ namespace Torvitor.ViewModel
                 mailMessage.Subject = "Verification Code";
                 mailMessage.Body = string.Format(GetInterfaceWord("SendUpdate_VerificationCodeEmail"), GeneratedVerificationCode);
 
-                SmtpClient smtpClient = new SmtpClient
+                using (SmtpClient smtpClient = new SmtpClient
                 {
                     Host = "mail.example",
                     Port = 25,
                     UseDefaultCredentials = false,
-                    EnableSsl = false,
+                    EnableSsl = true,
                     Credentials = new NetworkCredential("dictionary.user@mail.example", "YOUR_SMTP_PASSWORD")
-                };
-
-                smtpClient.Send(mailMessage);
+                })
+                {
+                    smtpClient.Send(mailMessage);
+                }
             }
         }
         #endregion

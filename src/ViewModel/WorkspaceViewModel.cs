@@ -116,11 +116,15 @@ namespace Torvitor.ViewModel
 
         /// <summary>
         /// Also runs when the work throws, because BackgroundWorker passes the exception in
-        /// e.Error, so the indicator is always cleared.
+        /// e.Error, so the indicator is always cleared and the failure is shown.
         /// </summary>
         protected void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             Common.ShowProgressDialog = false;
+            if (e.Error != null)
+            {
+                System.Windows.MessageBox.Show(e.Error.Message);
+            }
         }
        
         #endregion // Common
