@@ -406,15 +406,16 @@ namespace Torvitor.Model
         }
 
         /// <summary>
-        /// Every practice list name must parse as an int, or int.Parse throws. The names are
-        /// ordered as strings. When there are no lists, the method returns 1.
+        /// Only practice list names that parse as an int count, such as "10" and not the default
+        /// list, and they are ordered by their number. When there are none, the method returns 1.
         /// </summary>
         public int GetHighestPracticeListNumber()
         {
             int max = 1;
 
             var lastDictInfo = ActivePracticeLists
-                .OrderByDescending(di => di.DictionaryName)
+                .Where(di => int.TryParse(di.DictionaryName, out _))
+                .OrderByDescending(di => int.Parse(di.DictionaryName))
                 .FirstOrDefault();
 
             if (lastDictInfo != null)

@@ -197,6 +197,8 @@ namespace Torvitor.Util {
                         IsSourceRTL = true;
                     if (csvFile.Records[3].Fields[1] == "RTL")
                         IsDestinationRTL = true;
+                    if (IsSourceRTL || IsDestinationRTL)
+                        WordsCount--; // the RTL line is a header line, not a word
                 }
             }
             else { // Dacă nu are font family and font size
@@ -210,6 +212,8 @@ namespace Torvitor.Util {
                         IsSourceRTL = true;
                     if (csvFile.Records[2].Fields[1] == "RTL")
                         IsDestinationRTL = true;
+                    if (IsSourceRTL || IsDestinationRTL)
+                        WordsCount--; // the RTL line is a header line, not a word
                 }
             }
         }

@@ -117,6 +117,11 @@ namespace Torvitor.Tests
             var listInfo = repository.ActivePracticeListDictionary.DictionaryInfo;
             Assert.Equal(new[] { "English", "Deutsch" }, new[] { listInfo.LanguageFrom, listInfo.LanguageTo });
 
+            repository.ActiveDictionary.SaveDictionaryAsPracticeList("9");
+            repository.ActiveDictionary.SaveDictionaryAsPracticeList("10");
+            repository.SetActivePracticeListDictionary();
+            Assert.Equal(10, repository.GetHighestPracticeListNumber());
+
             repository.SetActiveDictionary("French->English");
             repository.ActiveDictionary.SaveDictionaryAsPracticeList("12");
             File.Delete(Path.Combine(DataFolder, "lists", "French English Default.flgl"));

@@ -48,6 +48,7 @@ namespace Torvitor.Tests
             Assert.Equal("Arial", info.DestFontFamily.Source);
             Assert.True(info.IsSourceRTL);
             Assert.False(info.IsDestinationRTL);
+            Assert.Equal(2, info.WordsCount);
 
             var loaded = new TorvitorDictionary();
             loaded.DictionaryChanged = true;
