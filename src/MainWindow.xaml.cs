@@ -314,8 +314,10 @@ namespace Torvitor
 
             try
             {
-                var client = new WebClient();
-                client.DownloadFile(url, fileName);
+                using (var client = new WebClient())
+                {
+                    client.DownloadFile(url, fileName);
+                }
 
                 var doc = XDocument.Load(fileName);
 
