@@ -48,7 +48,7 @@ namespace Torvitor.Dialogs
             try
             {
                 var lv = (ListView) sender;
-                var sv = UserControlHelper.GetScrollViewer(lv) as ScrollViewer;
+                var sv = UserControlHelper.GetScrollViewer(lv);
                 // Going to the bottom first makes ScrollIntoView scroll upward, placing a selected
                 // item at the top of the view.
                 sv.ScrollToBottom();
@@ -72,14 +72,14 @@ namespace Torvitor.Dialogs
             {
                 // Patterns such as "*ing" or "ab*" count as wildcard; the view is not moved to the
                 // selection then.
-                var sv = UserControlHelper.GetScrollViewer(ActiveDictionaryListView) as ScrollViewer;
+                var sv = UserControlHelper.GetScrollViewer(ActiveDictionaryListView);
                 sv.ScrollToTop();
                 return;
             }
             // else
             if (ActiveDictionaryListView.SelectedItem != null)
             {
-                var sv = UserControlHelper.GetScrollViewer(ActiveDictionaryListView) as ScrollViewer;
+                var sv = UserControlHelper.GetScrollViewer(ActiveDictionaryListView);
                 // Same bottom-then-into-view order as in the selection handler.
                 sv.ScrollToBottom();
                 ActiveDictionaryListView.ScrollIntoView(ActiveDictionaryListView.SelectedItem);

@@ -51,7 +51,7 @@ namespace Torvitor.View
 
         public void ResetListView()
         {
-            ScrollViewer scrollViewer = UserControlHelper.GetScrollViewer(ActiveDictionaryListView) as ScrollViewer;
+            ScrollViewer scrollViewer = UserControlHelper.GetScrollViewer(ActiveDictionaryListView);
             scrollViewer.ScrollToTop();
         }
 
@@ -194,7 +194,7 @@ namespace Torvitor.View
             if (txtSearch.Text.StartsWith("*") ||  txtSearch.Text.EndsWith("*"))
             {
 
-                var scrollViewer = UserControlHelper.GetScrollViewer(ActiveDictionaryListView) as ScrollViewer ;
+                var scrollViewer = UserControlHelper.GetScrollViewer(ActiveDictionaryListView);
                 scrollViewer.ScrollToTop();
                 return;
             }
@@ -203,7 +203,7 @@ namespace Torvitor.View
             {
                 // Scrolling to the bottom first makes ScrollIntoView move upward, which leaves the
                 // selected item at the top of the view.
-                var scrollViewer = UserControlHelper.GetScrollViewer(ActiveDictionaryListView) as ScrollViewer;
+                var scrollViewer = UserControlHelper.GetScrollViewer(ActiveDictionaryListView);
                 scrollViewer.ScrollToBottom();
                 ActiveDictionaryListView.ScrollIntoView(ActiveDictionaryListView.SelectedItem);
             }

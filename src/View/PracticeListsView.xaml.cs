@@ -43,7 +43,7 @@ namespace Torvitor.View {
 		private void ActiveDictionaryListView_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			var control = (ListView)sender;
-			var sv = UserControlHelper.GetScrollViewer(control) as ScrollViewer;
+			var sv = UserControlHelper.GetScrollViewer(control);
 			// Scrolling to the bottom first makes ScrollIntoView come from below, which leaves the
 			// selected item at the top of the view.
 			sv.ScrollToBottom();
@@ -56,13 +56,13 @@ namespace Torvitor.View {
 			// Search text starting or ending with "*" only resets the list to the top.
 			if (control.Text.StartsWith("*") || control.Text.EndsWith("*"))
 			{
-				var sv = UserControlHelper.GetScrollViewer(ActiveDictionaryListView) as ScrollViewer;
+				var sv = UserControlHelper.GetScrollViewer(ActiveDictionaryListView);
 				sv.ScrollToTop();
 				return;
 			}
 			if (ActiveDictionaryListView.SelectedItem != null)
 			{
-				var sv = UserControlHelper.GetScrollViewer(ActiveDictionaryListView) as ScrollViewer;
+				var sv = UserControlHelper.GetScrollViewer(ActiveDictionaryListView);
 				sv.ScrollToBottom();
 				ActiveDictionaryListView.ScrollIntoView(ActiveDictionaryListView.SelectedItem);
 			}

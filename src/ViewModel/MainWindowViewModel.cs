@@ -920,8 +920,8 @@ namespace Torvitor.ViewModel
                 float nPercentW = 0;
                 float nPercentH = 0;
 
-                nPercentW = ((float)width / (float)oldImage.Width);
-                nPercentH = ((float)height / (float)oldImage.Height);
+                nPercentW = ((float)width / oldImage.Width);
+                nPercentH = ((float)height / oldImage.Height);
 
                 int destX = 0;
                 int destY = 0;

@@ -419,7 +419,7 @@ namespace Torvitor.ViewModel
             PrintLayout printLayout = new PrintLayout("29.7cm", "42cm", "3.18cm", "2.54cm");
             System.Windows.Controls.PrintDialog printDialog = new System.Windows.Controls.PrintDialog();
             // Set values of FlowDocument
-            if ((bool)printDialog.ShowDialog().GetValueOrDefault())
+            if (printDialog.ShowDialog().GetValueOrDefault())
             {
                 FlowDocument flowDocument = new FlowDocument();
                 flowDocument.FontFamily = new FontFamily("Arial");
@@ -464,7 +464,7 @@ namespace Torvitor.ViewModel
                 }
                 table.RowGroups.Add(tableRows);
                 // Print flow document page
-                IDocumentPaginatorSource paginatorSource = flowDocument as IDocumentPaginatorSource;
+                IDocumentPaginatorSource paginatorSource = flowDocument;
                 // "list" is the job description shown in the print queue.
                 printDialog.PrintDocument(paginatorSource.DocumentPaginator, "list");
             }
