@@ -128,8 +128,7 @@ namespace Torvitor
 
         private void initWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            bool b = vm.LoadDictionariesAndPracticeLists();
-            e.Result = b;
+            e.Result = vm.LoadDictionariesAndPracticeLists();
         }
 
         /// <summary>Notifying user about new version if any</summary>

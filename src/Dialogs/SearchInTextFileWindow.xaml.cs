@@ -40,7 +40,6 @@ namespace Torvitor.Dialogs
       
             //------------------------------------------------------------------------
             // Обеспечить видимость выбранной записи в конце списка
-#pragma warning disable 168
         private void ActiveDictionaryListView_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // A null scroll viewer or any other failure is swallowed, leaving the scroll position
@@ -54,9 +53,8 @@ namespace Torvitor.Dialogs
                 sv.ScrollToBottom();
                 lv.ScrollIntoView(lv.SelectedItem);
             }
-            catch (Exception xcpt)
+            catch (Exception)
             {
-#pragma warning restore 168
                 // Это, собственно, баг, когда выбираем новый диалог, но там прокрутка еще не установлена
             }
         }

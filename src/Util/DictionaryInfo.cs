@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
@@ -176,7 +175,6 @@ namespace Torvitor.Util {
         public DictionaryInfo(string fileName) : this() {
             this.DictionaryFileName = fileName; // fără cale
             string commonAppDataFolder = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), "Torvitor");
-            DirectoryInfo commonAppDataDi = new DirectoryInfo(commonAppDataFolder);
             string commonAppDictionariesFolder = Path.Combine(commonAppDataFolder, "dicts");
             MemoryStream mms = GetDecryptedDictionaryStream(Path.Combine(commonAppDictionariesFolder, fileName));
             CsvFile csvFile = new CsvFile();
@@ -220,8 +218,6 @@ namespace Torvitor.Util {
 
         public MemoryStream GetDecryptedDictionaryStream(string filepath) {
             MemoryStream decryptedDictionaryStream = new MemoryStream();
-            string currentFolder = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
-            DirectoryInfo currentFolderDi = new DirectoryInfo(currentFolder);
             byte[] encryptedBytes;
             using (FileStream fs = new FileStream(filepath, FileMode.Open, FileAccess.Read)) {
                 using (BinaryReader r = new BinaryReader(fs, Encoding.UTF8)) {

@@ -114,7 +114,6 @@ namespace Torvitor.View
             if (((FrameworkElement)sender).DataContext is DictionaryRecord)
             {
                 var element = (FrameworkElement)sender;
-                DictionaryViewModel viewModel = (DictionaryViewModel)DataContext;
                 var rowData = (DictionaryRecord)element.DataContext;
 
                 // Copies key, value and Guid so the state before editing survives in-place edits

@@ -12,7 +12,6 @@ namespace Torvitor.ViewModel
 
         #region Logo
 
-        private ImageSource _logo;
         /// <summary>
         /// Each read builds a fresh image from disk, and it is null when no logo exists.
         /// </summary>

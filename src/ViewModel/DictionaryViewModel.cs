@@ -150,10 +150,7 @@ namespace Torvitor.ViewModel
             // two lists stay in step.
             DictionaryRepository.ActiveDictionary.SaveDictionary();
             DictionaryRepository.ActiveDictionary.SaveReversedDictionary();
-            if (duplicated || DictionaryRepository.ActivePracticeListDictionary == null) return true;
-
-            var recordAdded = DictionaryRepository.ActiveDictionary.DictionaryRecords.FirstOrDefault(x => x.Key == OriginalWord);
-            return recordAdded != null || true;
+            return true;
         }
 
         public bool CanAddWord

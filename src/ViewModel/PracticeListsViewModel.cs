@@ -416,7 +416,6 @@ namespace Torvitor.ViewModel
         public void PrintPracticeList()
         {
             // Create PrintDialog
-            PrintLayout printLayout = new PrintLayout("29.7cm", "42cm", "3.18cm", "2.54cm");
             System.Windows.Controls.PrintDialog printDialog = new System.Windows.Controls.PrintDialog();
             // Set values of FlowDocument
             if (printDialog.ShowDialog().GetValueOrDefault())

@@ -4,7 +4,6 @@ namespace Torvitor.ViewModel
 {
     public class SplashScreenViewModel : WorkspaceViewModel
     {
-        ImageSource _logo;
         int _currentValue;
         int _maxValue;
         string _progressMessage;

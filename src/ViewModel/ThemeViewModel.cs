@@ -24,9 +24,6 @@ namespace Torvitor.ViewModel
 
             foreach (var prop in properties)
             {
-                var bc = new BrushConverter();
-                var result = (Brush)bc.ConvertFromString(prop.Name);
-
                 ThemeColors.Add(prop.Name);
             }
         }
