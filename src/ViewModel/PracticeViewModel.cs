@@ -44,9 +44,10 @@ namespace Torvitor.ViewModel
             IconPath = "../../Images/StartPractice.jpg";
             automaticPracticeModeTimer = new DispatcherTimer();
             automaticPracticeModeTimer.Tick += new System.EventHandler(dispatcherTimer_Tick);
-            // The automaticModeTimeSpan field initializer runs before this body, so the first
-            // interval is 10 s. This timer is only started later, by a start in automatic mode.
-            automaticPracticeModeTimer.Interval = new System.TimeSpan(0, 0, automaticModeTimeSpan);
+            // The automaticModeIntervalSeconds field initializer runs before this body, so the
+            // first interval is 10 s. This timer is only started later, by a start in automatic
+            // mode.
+            automaticPracticeModeTimer.Interval = new System.TimeSpan(0, 0, automaticModeIntervalSeconds);
 
             // PracticeMode must be set before SelectedPracticeListName, because that setter loads
             // the list and reads PracticeMode to decide which buttons PracticeListInitialized
@@ -70,7 +71,7 @@ namespace Torvitor.ViewModel
         #region Properties
         public DictionaryRepository DictionaryRepository { get; set; }
 
-        private int automaticModeTimeSpan = 10;
+        private int automaticModeIntervalSeconds = 10;
         
         private string practiceMode;
         public string PracticeMode
@@ -302,11 +303,11 @@ namespace Torvitor.ViewModel
                         break;
                 }
 
-                // The interval is copied into automaticModeTimeSpan because every start builds a
-                // new timer from that field. Without the copy, the slider would only affect the
-                // timer that is running now. Reading the Seconds component rather than the total
+                // The interval is copied into automaticModeIntervalSeconds because every start
+                // builds a new timer from that field. Without the copy, the slider would only
+                // affect the timer that is running now. Reading the Seconds component rather than the total
                 // works because every level is under 60 s.
-                automaticModeTimeSpan = automaticPracticeModeTimer.Interval.Seconds;
+                automaticModeIntervalSeconds = automaticPracticeModeTimer.Interval.Seconds;
 
                 sliderLevel = value;
                 RaisePropertyChanged("SliderLevel");
@@ -637,11 +638,12 @@ namespace Torvitor.ViewModel
                 OriginalWord = DictionaryRepository.ActiveStartPracticeDictionary.DictionaryRecords[currPracticeRecordIndex].Key;
             }
 
-            // A fresh timer is built on each start using the current automaticModeTimeSpan. The
-            // previous timer was stopped by SetStopSettingsForAutomaticMode.
+            // A fresh timer is built on each start using the current
+            // automaticModeIntervalSeconds. The previous timer was stopped by
+            // SetStopSettingsForAutomaticMode.
             automaticPracticeModeTimer = new DispatcherTimer();
             automaticPracticeModeTimer.Tick += new System.EventHandler(dispatcherTimer_Tick);
-            automaticPracticeModeTimer.Interval = new System.TimeSpan(0, 0, automaticModeTimeSpan);
+            automaticPracticeModeTimer.Interval = new System.TimeSpan(0, 0, automaticModeIntervalSeconds);
             automaticPracticeModeTimer.Start();
         }
         private void SetStopSettingsForAutomaticMode(bool reset = false)
