@@ -275,20 +275,20 @@ namespace Torvitor.Model
 
             if (!Directory.Exists(dictsDir)) return;
 
-            var dicsDir = new DirectoryInfo
+            var dictsDirInfo = new DirectoryInfo
             (dictsDir);
             // Reversed files are excluded by a case-insensitive name test so they never appear as
             // dictionaries in their own right. The lookup below expects the exact "Reversed"
             // prefix.
-            var dfi = dicsDir.GetFiles("*.flg")
+            var dictFiles = dictsDirInfo.GetFiles("*.flg")
                 .Where(x => !x.Name.ToLower().Contains("reversed"))
                 .OrderBy(f => f.CreationTime)
                 .ToArray();
 
-            string[] dictFilePaths = new string[dfi.Length];
-            for (int i = 0; i < dfi.Length; i++)
+            string[] dictFilePaths = new string[dictFiles.Length];
+            for (int i = 0; i < dictFiles.Length; i++)
             {
-                dictFilePaths[i] = dfi[i].FullName;
+                dictFilePaths[i] = dictFiles[i].FullName;
             }
 
             foreach (string path in dictFilePaths)
@@ -296,7 +296,7 @@ namespace Torvitor.Model
                 string[] dictPathParts = path.Split('\\');
                 string dictionaryFileName = dictPathParts[dictPathParts.Length - 1];
 
-                bool hasReverseDict = dicsDir.GetFiles().Any(x => x.Name == string.Format("Reversed{0}", dictionaryFileName));
+                bool hasReverseDict = dictsDirInfo.GetFiles().Any(x => x.Name == string.Format("Reversed{0}", dictionaryFileName));
 
                 AddDictionary(dictionaryFileName, hasReverseDict);
             }

@@ -240,11 +240,11 @@ namespace Torvitor.Util {
             ICryptoTransform decTransform = tdes.CreateDecryptor();
             // Notă: Este necesar să se apeleze TransformFinalBlock (există și TransformBlock) 
             // la final pe întreg conținutul pentru a efectua decriptarea grupului final
-            byte[] decrpytedBytes = decTransform.TransformFinalBlock(encryptedBytes, 0, encryptedBytes.Length);
+            byte[] decryptedBytes = decTransform.TransformFinalBlock(encryptedBytes, 0, encryptedBytes.Length);
 
             tdes.Clear();
             // Scriem în MemoryStream
-            decryptedDictionaryStream.Write(decrpytedBytes, 0, decrpytedBytes.Length);
+            decryptedDictionaryStream.Write(decryptedBytes, 0, decryptedBytes.Length);
 
             return decryptedDictionaryStream;
         }

@@ -40,8 +40,8 @@ namespace Torvitor.View
 		{
 			if (e.Key == Key.Return)
 			{
-				PracticeViewModel practiceView = (PracticeViewModel) this.DataContext;
-				practiceView.Enter_KeyDown();
+				PracticeViewModel practiceViewModel = (PracticeViewModel) this.DataContext;
+				practiceViewModel.Enter_KeyDown();
 			}
 		}
 	}

@@ -125,9 +125,9 @@ namespace Torvitor.ViewModel
         {
             get
             {
-                bool duplidated = false;
+                bool duplicated = false;
                 // The out value exists only for AddWord's signature; the command discards it.
-                return _addWordCommand ?? (_addWordCommand = new RelayCommand(param => this.AddWord(out duplidated), param => this.CanAddWord));
+                return _addWordCommand ?? (_addWordCommand = new RelayCommand(param => this.AddWord(out duplicated), param => this.CanAddWord));
             }
         }
 

@@ -950,17 +950,17 @@ namespace Torvitor.ViewModel
                 newImage.MakeTransparent();
 
                 //draw new image
-                var espectedImage = Graphics.FromImage(newImage);
+                var graphics = Graphics.FromImage(newImage);
 
-                espectedImage.Clear(System.Drawing.Color.Transparent);
+                graphics.Clear(System.Drawing.Color.Transparent);
 
-                espectedImage.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+                graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 
-                espectedImage.DrawImage(oldImage, new System.Drawing.Rectangle(destX, destY, newWidth, newHeight),
+                graphics.DrawImage(oldImage, new System.Drawing.Rectangle(destX, destY, newWidth, newHeight),
                                         new System.Drawing.Rectangle(0, 0, oldImage.Width, oldImage.Height),
                                         GraphicsUnit.Pixel);
 
-                espectedImage.Dispose();
+                graphics.Dispose();
                 oldImage.Dispose();
 
                 //save image
@@ -1090,7 +1090,7 @@ namespace Torvitor.ViewModel
             dictionaryInfo.AuthorName = AuthorName;
             dictionaryInfo.DictionaryName = string.Format("{0}->{1}", SelectedLanguageFrom, SelectedLanguageTo);
             // Only this second file name takes effect, e.g. "Serbian_English.flg". The reverse
-            // file at 939 keeps the same From_To order behind a "Reversed" prefix:
+            // file below keeps the same From_To order behind a "Reversed" prefix:
             // "ReversedSerbian_English.flg".
             dictionaryInfo.DictionaryFileName = string.Format("{0}_{1}.flg", SelectedLanguageFrom, SelectedLanguageTo);
 

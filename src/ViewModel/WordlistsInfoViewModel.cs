@@ -18,15 +18,15 @@ namespace Torvitor.ViewModel
             for(int i = 0; i < wordlistInfos.Where(x => !x.DictionaryFileName.Contains("Reversed")).ToList().Count(); i++)
             {
                 var dInfo = wordlistInfos.Where(x => !x.DictionaryFileName.Contains("Reversed")).ToList()[i];
-                var j = 0;
+                var reversedWordsCount = 0;
                 // The reversed list is matched by exact file name, "Reversed" plus the forward
                 // file name. With no match, the reversed count stays 0.
                 var rInfo = wordlistInfos.FirstOrDefault(x => x.DictionaryFileName == $"Reversed{dInfo.DictionaryFileName }");
                 if (rInfo!= null)
                 {
-                    j = rInfo.WordsCount;
+                    reversedWordsCount = rInfo.WordsCount;
                 }
-                WordsListInfo.Add(new WordlistInfo() { DictionaryName = dInfo.DictionaryName, AuthorName = dInfo.AuthorName, WordsCountFormated = $"{dInfo.WordsCount}\\{j}" });
+                WordsListInfo.Add(new WordlistInfo() { DictionaryName = dInfo.DictionaryName, AuthorName = dInfo.AuthorName, WordsCountFormated = $"{dInfo.WordsCount}\\{reversedWordsCount}" });
 
             }
         }
